@@ -33,7 +33,7 @@ public static class GameScene
         manager.textLives = place("LivesText", 0, 0).AddComponent<Text>();
 
         sounding(zone("Checkpoint", 0, 3, 1)).AddComponent<Checkpoint>();
-        zone("Stairs", 0, 6, 1).AddComponent<Stairs>().target = place("StairsTarget", 10, 10);
+        zone("Stairs", 0, 6, 1.2f).AddComponent<Stairs>().target = place("StairsTarget", 10, 10);
         sounding(zone("Key", -4, 0, 1)).AddComponent<Key>();
         Door door = zone("Door", 4, 0, 1).AddComponent<Door>();
         door.lockedSound = place("DoorLocked", 4, 0).AddComponent<AudioSource>();
