@@ -93,7 +93,7 @@ public static class Host
             }
         }
 
-        return FormattableString.Invariant($"time {Time.time:0.00} | player {player.transform.position} facing {player.transform.right} | {manager.textLives.text} | shown: {string.Join(", ", shown)}")
+        return FormattableString.Invariant($"time {Time.time:0.00} | player {player.transform.position} facing {player.transform.right} | {manager.textLives.text} | shown: {(shown.Count == 0 ? "none" : string.Join(", ", shown))}")
             + " | key: " + (player.hasKey() ? "yes" : "no") + ", document: " + (player.hasDocument() ? "yes" : "no")
             + " | guard " + GameScene.objects["Guard"].transform.position + " | wolf " + GameScene.objects["ZombieWolf"].transform.position;
     }
