@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float frameTime = 1f / 60;
+        private const float frameTime = 1f / 60;
 
         // Set by Application.Quit, read by the host
         public static bool quitCalled;
