@@ -14,7 +14,7 @@ public class GuardPatrol : MonoBehaviour
     /// </summary>
     public GameObject[] waypoints;
     public float moveSpeed = 3;    // Defines how fast the guard moves between waypoints
-    public float scanSpeed = 2;    // Defines how fast the guard scans (watch out, this is in degrees)
+    public float scanSpeed = 120;  // Defines how fast the guard scans (in degrees per second)
     public float scanDuration = 3; // Defines how long once scanning begins (in seconds)
 
     private bool playerSpotted;
@@ -129,9 +129,8 @@ public class GuardPatrol : MonoBehaviour
     // Begins scanning 
     private void scan()
     {
-        // scanSpeed is degrees per frame, not per second, so the turning rate depends on frame
-        // rate. Example: 2 degrees at 60 fps is 120 degrees per second.
-        this.gameObject.transform.Rotate(0, 0, scanSpeed * scanDirection);
+        // scanSpeed is degrees per second, so the turn keeps to real time and stops while paused.
+        this.gameObject.transform.Rotate(0, 0, scanSpeed * scanDirection * Time.deltaTime);
         scanTime -= Time.deltaTime;
 
         if (scanTime <= 0)
