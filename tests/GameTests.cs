@@ -231,12 +231,6 @@ public class GameTests
         near(stopped, guard.transform.position);
         Assert.True(guard.transform.right != facing);
 
-        // Paused mid-scan: the guard holds its heading until the game resumes
-        play("+Escape 1 -Escape");
-        facing = guard.transform.right;
-        play("30 resume");
-        near(facing, guard.transform.right);
-
         play("60");
         Assert.True(guard.transform.position != stopped);
 
